@@ -32,12 +32,12 @@ namespace KNmVacLiBD.Tests
             g_host.Abort();
         }
 
-        private void Conectar(string p_usuario = "ana")
+        private void Conectar()
         {
             object v_salida;
             string v_error;
             g_gateway.Set_Appserver("localhost", g_puerto.ToString());
-            Assert.Equal(0, g_gateway.ProgramLogin(new object[] { p_usuario }, out v_salida, out v_error));
+            Assert.Equal(0, g_gateway.ProgramLogin(new object[] { "ana" }, out v_salida, out v_error));
         }
 
         private void Reiniciar()
