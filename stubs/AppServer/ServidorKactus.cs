@@ -18,7 +18,7 @@ namespace AppServer
         public static ServiceHost Abrir(int p_puerto)
         {
             ServiceHost v_host = new ServiceHost(typeof(ServidorKactus));
-            v_host.AddServiceEndpoint(typeof(IKNmVacLiWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + p_puerto + "/" + nameof(IKNmVacLiWCF));
+            v_host.AddServiceEndpoint(typeof(IKNmVacLiWCF), new NetTcpBinding(), "net.tcp://localhost:" + p_puerto + "/" + nameof(IKNmVacLiWCF));
             v_host.Open();
             return v_host;
         }

@@ -186,16 +186,18 @@ namespace KNmVacLiBD.Tests
         [Fact]
         public void ServidorReiniciado()
         {
-            object v_salida, v_owner = "o1";
+            object v_salida, v_owner = "o1", v_params = "";
             string v_error;
             int v_errores;
             Conectar();
             Reiniciar();
-            Assert.Equal(0, g_gateway.EjecutarSQL(g_datos, out v_salida, out v_error));
-            Assert.Equal(g_datos, (object[])v_salida);
+            //Las escrituras se reconectan sin reenviarse; las lecturas se reenvian
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => g_gateway.EjecutarSQL(g_datos, out v_salida, out v_error)).Message);
             Reiniciar();
-            Assert.Equal(DBNull.Value, g_gateway.AS_ApplyUpdates("clientes", new byte[] { 1 }, 0, out v_errores, ref v_owner));
-            Assert.Equal("clientes", g_gateway.AS_GetProviderNames());
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => g_gateway.AS_ApplyUpdates("clientes", new byte[] { 1 }, 0, out v_errores, ref v_owner)).Message);
+            Assert.Equal("", g_gateway.AS_GetProviderNames());
+            Reiniciar();
+            Assert.Null(g_gateway.AS_GetRecords("clientes", -1, out v_errores, 0, "SELECT", ref v_params, ref v_owner));
             Reiniciar();
             Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => g_gateway.Generic(g_datos, out v_salida)).Message);
         }
@@ -207,7 +209,7 @@ namespace KNmVacLiBD.Tests
             string v_error;
             Conectar();
             g_host.Abort();
-            Assert.Equal(0, g_gateway.ProgramLogin(new object[] { "ana" }, out v_salida, out v_error));
+            Assert.Equal(1, g_gateway.ProgramLogin(new object[] { "ana" }, out v_salida, out v_error));
             Assert.NotEmpty(v_error);
         }
 

@@ -31,23 +31,16 @@ namespace KNmVacLiBD
             {
                 throw new COMException(v_ex.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException v_ex)
             {
+                //El servidor pudo haber aplicado el delta: se reconecta sin reenviarlo
                 InicializaServer();
-                v_retorno = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (v_retorno == null)
-                    return DBNull.Value;
-                else
-                    return v_retorno;
+                throw new COMException(v_ex.GetType().FullName + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException v_ex)
             {
                 InicializaServer();
-                v_retorno = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (v_retorno == null)
-                    return DBNull.Value;
-                else
-                    return v_retorno;
+                throw new COMException(v_ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -294,13 +287,13 @@ namespace KNmVacLiBD
             {
                 p_data_out = 0;
                 p_txtError = v_ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException v_ex)
             {
                 p_data_out = 0;
                 p_txtError = v_ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -499,21 +492,16 @@ namespace KNmVacLiBD
             {
                 throw new COMException(v_ex.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException v_ex)
             {
+                //El servidor pudo haber ejecutado la sentencia: se reconecta sin reenviarla
                 InicializaServer();
-                v_oInterfazIN = (object[])pDataIN;
-                v_retorno = this.com.EjecutarSQL(v_oInterfazIN, out v_oInterfazOUT, out pStError);
-                pDataOUT = v_oInterfazOUT;
-                return v_retorno;
+                throw new COMException(v_ex.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException v_ex)
             {
                 InicializaServer();
-                v_oInterfazIN = (object[])pDataIN;
-                v_retorno = this.com.EjecutarSQL(v_oInterfazIN, out v_oInterfazOUT, out pStError);
-                pDataOUT = v_oInterfazOUT;
-                return v_retorno;
+                throw new COMException(v_ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
