@@ -175,6 +175,14 @@ namespace KNmVacLiBD.Tests
         }
 
         [Fact]
+        public void DatoQueNoEsArregloLlegaComoCOMException()
+        {
+            object v_salida;
+            Assert.Contains("InvalidCastException", Assert.Throws<COMException>(() => g_gateway.AS_DataRequest("clientes", "A1")).Message);
+            Assert.Contains("InvalidCastException", Assert.Throws<COMException>(() => g_gateway.Generic("A1", out v_salida)).Message);
+        }
+
+        [Fact]
         public void FallaDelServidorLlegaComoCOMException()
         {
             object v_salida;

@@ -100,20 +100,20 @@ namespace KNmVacLiBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] v_oInterfaz;
-
-            if (!(Data is System.DBNull))
-            {
-                v_oInterfaz = (object[])Data;
-            }
-            else
-            {
-                v_oInterfaz = new object[1];
-                v_oInterfaz[0] = "";
-            }
+            object[] v_oInterfaz = null;
 
             try
             {
+                if (!(Data is System.DBNull))
+                {
+                    v_oInterfaz = (object[])Data;
+                }
+                else
+                {
+                    v_oInterfaz = new object[1];
+                    v_oInterfaz[0] = "";
+                }
+
                 return this.com.AS_DataRequest(ProviderName, v_oInterfaz);
             }
             catch (FaultException v_ex)
@@ -307,18 +307,18 @@ namespace KNmVacLiBD
             object[] v_oInterfazOUT;
             int v_retorno;
 
-            if (pDataIN is System.DBNull)
-            {
-                v_oInterfazIN = new object[1];
-                v_oInterfazIN[0] = "";
-            }
-            else
-            {
-                v_oInterfazIN = (object[])pDataIN;
-            }
-
             try
             {
+                if (pDataIN is System.DBNull)
+                {
+                    v_oInterfazIN = new object[1];
+                    v_oInterfazIN[0] = "";
+                }
+                else
+                {
+                    v_oInterfazIN = (object[])pDataIN;
+                }
+
                 v_retorno = this.com.Generic(v_oInterfazIN, out v_oInterfazOUT);
                 pDataOUT = v_oInterfazOUT;
                 return v_retorno;
