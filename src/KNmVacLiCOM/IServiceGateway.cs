@@ -6,7 +6,7 @@ namespace KNmVacLiBD
     [System.Runtime.InteropServices.ComVisible(true)]
     public interface IServiceGateway
     {
-        void Set_Appserver(string valueA,string valueB);
+        void Set_Appserver(string p_servidor, string p_puerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

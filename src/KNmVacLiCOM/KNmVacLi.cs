@@ -242,22 +242,22 @@ namespace KNmVacLiBD
         private object g_data_out;
         private string g_Txterror;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         //Metodo que inicializa appserver
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) { throw new COMException(g_Txterror); }
         }
 
         //Metodo que inicializa e instancia el programa
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string p_servidor, string p_puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmVacLiWCF>(valueA, valueB).Channel;
+            g_servidor = p_servidor;
+            g_puerto = p_puerto;
+            com = new ServiceWrapper<IKNmVacLiWCF>(p_servidor, p_puerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
