@@ -57,15 +57,14 @@ namespace KNmVacLiBD
             if (CommandText == null) { CommandText = ""; }
             if (Params is System.DBNull) { Params = ""; }
 
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 v_oInterfazParams = (object[])Params;
             }
             else
             {
-                object[] objCopia = new object[1];
-                objCopia[0] = Params;
-                v_oInterfazParams = objCopia;
+                v_oInterfazParams = new object[1];
+                v_oInterfazParams[0] = Params;
             }
 
             try
